@@ -1,0 +1,11 @@
+using System;
+using System.Xml.Serialization;
+
+
+[Serializable]
+public class InappCoinData
+{
+    public int coin;
+    public string price;
+    public string sku;
+}

@@ -1,0 +1,42 @@
+using UnityEngine;
+
+/// <summary>
+/// Simple script that simplifies setting the language.
+/// </summary>
+
+[RequireComponent(typeof(UIPopupList))]
+[AddComponentMenu("NGUI/Interaction/Language Selection")]
+public class LanguageSelection : MonoBehaviour
+{
+	UIPopupList mList;
+
+	void Awake ()
+	{
+		mList = GetComponent<UIPopupList>();
+		Refresh();
+	}
+
+	void Start ()
+	{
+		EventDelegate.Add(mList.onChange, delegate()
+		{
+			Localization.language = UIPopupList.current.value;
+		});
+	}
+
+	/// <summary>
+	/// Localize the contents of the popup list based on current language.
+	/// </summary>
+
+	public void Refresh ()
+	{
+		if (mList != null && Localization.knownLanguages != null)
+		{
+			mList.Clear();
+
+			for (int i = 0, imax = Localization.knownLanguages.Length; i < imax; ++i)
+				mList.items.Add(Localization.knownLanguages[i]);
+			mList.value = Localization.language;
+		}
+	}
+}
