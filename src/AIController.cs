@@ -80,7 +80,8 @@ public class AIController : MonoBehaviour
         {
             targetWeapon = GetTargetWeapon();
         }
-        // A target is kept until it dies; its replacement is picked at random.
+        // A target is kept until it dies; its replacement is picked at random. The check every 2 s
+        // below switches to the enemy that hurt this one most since the last check.
         if (targetEnemy == null || !targetEnemy.isAlive)
         {
             targetEnemy = GetNearestTargetEnemy();
@@ -90,7 +91,11 @@ public class AIController : MonoBehaviour
         { //update every 2 seconds
             delayCheck = 2;
             if (!info.isDemo)
-                GetMostDamageEnemy();
+            {
+                CharacterInformation mostDamageEnemy = GetMostDamageEnemy();
+                if (mostDamageEnemy != null && mostDamageEnemy.isAlive)
+                    targetEnemy = mostDamageEnemy;
+            }
         }
         //StopRunning if no more enemies
         if (targetEnemy == null || !targetEnemy.isAlive)
@@ -312,7 +317,7 @@ public class AIController : MonoBehaviour
         }
     }
     //easy to jump
-    private void AIJump()
+    public void AIJump()
     {
         // At most one jump every 0.2 s.
         if (info.sinceJumped < 0.2f)

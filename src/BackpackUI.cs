@@ -11,12 +11,10 @@ public class BackpackUI : MonoBehaviour
 
     public Game game;
     private bool show = false;
-    private List<int> backPackWeapons;
+    private List<int> backPackWeapons = new List<int>();
 
     private void Start()
     {
-        // Start replaces the list, so InitBackPack must run after Start or its weapons are lost.
-        backPackWeapons = new List<int>();
         backpackTweener.ResetToBeginning();
     }
     public void InitBackPack(List<int> weapons)

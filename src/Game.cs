@@ -70,9 +70,9 @@ public class Game : MonoBehaviour {
 
     private void Update () {
         if (Input.GetKeyDown(KeyCode.H)) {
-            players[1].GetComponent<CharacterHealth>().TakeDamage(1000, playerController.info);
-            players[2].GetComponent<CharacterHealth>().TakeDamage(1000, playerController.info);
-            players[3].GetComponent<CharacterHealth>().TakeDamage(1000, playerController.info);
+            players[1].GetComponent<CharacterHealth>().TakeDamage(1000, playerController.info, false);
+            players[2].GetComponent<CharacterHealth>().TakeDamage(1000, playerController.info, false);
+            players[3].GetComponent<CharacterHealth>().TakeDamage(1000, playerController.info, false);
         }
         if (Input.GetKeyDown(KeyCode.O)) {
             SpawnWeapon(UnityEngine.Random.Range(0, weaponPool.Length), playerController.info, Vector3.zero, true);

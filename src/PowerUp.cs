@@ -9,24 +9,27 @@ public class PowerUp {
 	public string desc;
 	public string sprName;
 
-	public string PrefKey
-	{
-		get
-		{
-			// The key is "PowerUp" plus the enum name, and the amount defaults to 0.
-			return "PowerUp" + type.ToString() ;
-		}
-	}
-
+	/// <summary>
+	/// The count is the one PersistenData keeps, which the game shows and spends.
+	/// </summary>
 	public int Amount
 	{
 		get
 		{
-			return PlayerPrefs.GetInt(PrefKey, 0);
+			if (type == PowerUpType.Heal)
+				return PersistenData.HealPowerUps;
+			if (type == PowerUpType.Immortal)
+				return PersistenData.ImmoPowerUps;
+			return PersistenData.FreezePowerUps;
 		}
 		set
 		{
-			PlayerPrefs.SetInt(PrefKey, value);
+			if (type == PowerUpType.Heal)
+				PersistenData.HealPowerUps = value;
+			else if (type == PowerUpType.Immortal)
+				PersistenData.ImmoPowerUps = value;
+			else
+				PersistenData.FreezePowerUps = value;
 		}
 	}
 }
