@@ -1,63 +1,32 @@
-// Stand-in for SimpleJSON's JSONNode: a read-only node over System.Text.Json's parser.
+// Stand-in for SimpleJSON's JSONNode: a read-only node; System.Text.Json does the parsing.
 using System.Text.Json;
 
-namespace SimpleJSON
+namespace SimpleJSON;
+
+public class JSONNode
 {
-    public class JSONNode
+    // default(JsonElement), of kind Undefined, stands for a missing node.
+    readonly JsonElement element;
+
+    JSONNode(JsonElement element) { this.element = element; }
+
+    public static JSONNode Parse(string aJSON)
     {
-        // default(JsonElement) (kind Undefined) stands for a missing node.
-        readonly JsonElement element;
-
-        JSONNode(JsonElement element)
-        {
-            this.element = element;
-        }
-
-        public static JSONNode Parse(string aJSON)
-        {
-            var options = new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip };
-            using (JsonDocument doc = JsonDocument.Parse(aJSON, options))
-            {
-                return new JSONNode(doc.RootElement.Clone());
-            }
-        }
-
-        // A missing key, or a key on a non-object, gives an empty node whose Value is "".
-        public JSONNode this[string aKey]
-        {
-            get
-            {
-                JsonElement child;
-                if (element.ValueKind == JsonValueKind.Object && element.TryGetProperty(aKey, out child))
-                {
-                    return new JSONNode(child);
-                }
-                return new JSONNode(default(JsonElement));
-            }
-        }
-
-        // A string's text, a number's or bool's raw text; "" for anything else.
-        public string Value
-        {
-            get
-            {
-                switch (element.ValueKind)
-                {
-                    case JsonValueKind.String:
-                        return element.GetString();
-                    case JsonValueKind.Number:
-                    case JsonValueKind.True:
-                    case JsonValueKind.False:
-                        return element.GetRawText();
-                    default:
-                        return "";
-                }
-            }
-        }
-
-        public override string ToString()
-        {
-            return element.ValueKind == JsonValueKind.Undefined ? "" : element.GetRawText();
-        }
+        using var doc = JsonDocument.Parse(aJSON, new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip });
+        return new JSONNode(doc.RootElement.Clone());
     }
+
+    // A missing key, or a key on a node that is not an object, gives an empty node.
+    public JSONNode this[string aKey] =>
+        new(element.ValueKind == JsonValueKind.Object && element.TryGetProperty(aKey, out var child) ? child : default);
+
+    // A string's text, a number's or bool's raw text, else "".
+    public string Value => element.ValueKind switch
+    {
+        JsonValueKind.String => element.GetString(),
+        JsonValueKind.Number or JsonValueKind.True or JsonValueKind.False => element.GetRawText(),
+        _ => ""
+    };
+
+    public override string ToString() => element.ValueKind == JsonValueKind.Undefined ? "" : element.GetRawText();
 }

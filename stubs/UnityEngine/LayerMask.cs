@@ -1,18 +1,10 @@
 // Stand-in for Unity's UnityEngine: LayerMask, a bit mask of layers held as an int.
-namespace UnityEngine
+namespace UnityEngine;
+
+public struct LayerMask
 {
-    public struct LayerMask
-    {
-        public int value;
+    public int value;
 
-        public static implicit operator int(LayerMask mask)
-        {
-            return mask.value;
-        }
-
-        public static implicit operator LayerMask(int value)
-        {
-            return new LayerMask { value = value };
-        }
-    }
+    public static implicit operator int(LayerMask mask) => mask.value;
+    public static implicit operator LayerMask(int value) => new() { value = value };
 }

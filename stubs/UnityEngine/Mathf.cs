@@ -1,0 +1,26 @@
+// Stand-in for Unity's UnityEngine: Mathf.
+using System;
+
+namespace UnityEngine;
+
+public static class Mathf
+{
+    public const float PI = MathF.PI, Deg2Rad = PI / 180f, Rad2Deg = 180f / PI, Epsilon = float.Epsilon;
+
+    public static float Abs(float f) => Math.Abs(f);
+    public static int Abs(int value) => Math.Abs(value);
+    public static float Sign(float f) => f >= 0f ? 1f : -1f;
+    public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
+    public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
+    public static float Clamp01(float value) => Clamp(value, 0f, 1f);
+    public static float Min(float a, float b) => a < b ? a : b;
+    public static int Min(int a, int b) => a < b ? a : b;
+    public static float Max(float a, float b) => a > b ? a : b;
+    public static int Max(int a, int b) => a > b ? a : b;
+    public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+    public static int RoundToInt(float f) => (int)MathF.Round(f);
+    public static int FloorToInt(float f) => (int)MathF.Floor(f);
+    public static int CeilToInt(float f) => (int)MathF.Ceiling(f);
+    public static float Sqrt(float f) => MathF.Sqrt(f);
+    public static bool Approximately(float a, float b) => Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8f);
+}
