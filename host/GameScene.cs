@@ -273,18 +273,17 @@ public static class GameScene
         Set(damage, "duration", 1f);
         Set(damage, "gameMainCamera", camera);
 
-        // Prefabs are filled before the scene clones its demo fighters and map from them.
-        Fill(prefabs.gameObject);
-        // A fighter's health bar is the in-game UI's, handed over when it spawns.
-        CharacterHealth prefabHealth = game.playerPrefab.GetComponent<CharacterHealth>();
-        UnityEngine.Object.DestroyImmediate(prefabHealth.sprHealthBar.gameObject);
-        prefabHealth.sprHealthBar = null;
         MenuVisualEffectController visual = Add<MenuVisualEffectController>("VisualEffect", root);
         game.visualEffect = visual;
         visual.game = game;
         visual.visualObject = Obj("Demo", visual.transform);
         visual.playerColors = game.playerColors;
         visual.topPanel = new[] { shopPanel, coinPanel, optionsPanel, missionsPanel, adventurePanel };
+        Fill(scene);
+        // A fighter's health bar is the in-game UI's, handed over when it spawns.
+        CharacterHealth prefabHealth = game.playerPrefab.GetComponent<CharacterHealth>();
+        UnityEngine.Object.DestroyImmediate(prefabHealth.sprHealthBar.gameObject);
+        prefabHealth.sprHealthBar = null;
         CharacterInformation[] demoPlayers = new CharacterInformation[3];
         for (int i = 0; i < 3; i++)
         {
@@ -296,7 +295,6 @@ public static class GameScene
         Set(visual, "demoPlayers", demoPlayers);
         Set(visual, "demoMap", UnityEngine.Object.Instantiate(game.mapPrefabs[0], visual.visualObject.transform));
 
-        Fill(scene);
         // Each text and panel of the language and in-game UIs goes where it shows.
         Move(language, game.buttonAdventure.gameObject, "lbAdventure");
         Move(language, game.buttonEndless.gameObject, "lbEndless");
