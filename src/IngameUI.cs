@@ -382,6 +382,7 @@ public class IngameUI : GameUI
         }
         else
         {
+            lbPowerUpCount[0].transform.parent.gameObject.SetActive(true);
             lbPowerUpCount[0].text = PersistenData.HealPowerUps + "";
         }
 
@@ -391,6 +392,7 @@ public class IngameUI : GameUI
         }
         else
         {
+            lbPowerUpCount[1].transform.parent.gameObject.SetActive(true);
             lbPowerUpCount[1].text = PersistenData.ImmoPowerUps + "";
         }
 
@@ -400,6 +402,7 @@ public class IngameUI : GameUI
         }
         else
         {
+            lbPowerUpCount[2].transform.parent.gameObject.SetActive(true);
             lbPowerUpCount[2].text = PersistenData.FreezePowerUps + "";
         }
 
