@@ -55,7 +55,7 @@ public class CharacterHealth : MonoBehaviour
 			return;
 
 		// phát triển nhiệm vụ
-		if (attacker == Game.instance.playerController.info)
+		if (attacker != null && attacker == Game.instance.playerController.info)
 		{
 			// Mission progress records the damage before the headshot and reduce multipliers are
 			// applied.

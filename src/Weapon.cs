@@ -265,6 +265,8 @@ public class Weapon : MonoBehaviour
 
     IEnumerator coroBurstShot(int count)
     {
+        // The pull that empties the weapon drops it at once, so the shooter is kept for every round.
+        CharacterInformation shooter = owner;
         RecoilForce();
 
         for (int i = 0; i < count; i++)
@@ -273,7 +275,7 @@ public class Weapon : MonoBehaviour
             // 0.05 and 0.1 s.
             body.AddForce(-muzzleTransform.forward * 30f, ForceMode.Impulse);
             Bullet bullet = Instantiate(bulletPrefab, muzzleTransform.position, muzzleTransform.rotation);
-            bullet.SetBullet(damage, owner);
+            bullet.SetBullet(damage, shooter);
 
             yield return new WaitForSeconds(0.05f);
         }
