@@ -113,7 +113,8 @@ public static class GameScene
         game.buttonDailyMisson = Button("ButtonDailyMission", menuPanel, 3);
         game.settingButton = Button("ButtonSettings", menuPanel, 4);
         game.exitTween = Button("ButtonExit", menuPanel, 5);
-        menu.confirmExit = Obj("confirmExit", menuPanel.transform);
+        // The quit popup sits over the whole UI: the back key asks in play too.
+        menu.confirmExit = Obj("confirmExit", ui);
         menu.confirmExit.SetActive(false);
         menu.exitTweener = menu.confirmExit.AddComponent<TweenScale>();
 
