@@ -68,14 +68,14 @@ public static class GameScene
             Weapon(4, "Bouncer", Weapon_Attack_Type.Bounce, 25, 0.5f, 80, 20, 4, 0, 300, "2", bullet, grenade),
         };
         game.mapPrefabs = new[] { Map(0, 0), Map(1, 2), Map(2, 0) };
-        Laser laser = Add<Laser>("Laser", game.mapPrefabs[1].transform);
+        Laser laser = Add<Laser>("Laser", game.mapPrefabs[1].tweener.transform);
         laser.transform.localPosition = new Vector3(0, 9, -12);
         laser.laserbeam = Add<LineRenderer>("Beam", laser.transform);
         laser.laserbeam.positionCount = 2;
         laser.maxLaserDistance = 20;
         laser.startRaycastPoint = Obj("Start", laser.transform).transform;
         laser.startRaycastPoint.localEulerAngles = new Vector3(0, 90, 0);
-        LaserTurret turret = Add<LaserTurret>("LaserTurret", game.mapPrefabs[2].transform);
+        LaserTurret turret = Add<LaserTurret>("LaserTurret", game.mapPrefabs[2].tweener.transform);
         turret.transform.localPosition = new Vector3(0, 12, 10);
         turret.laserbeam = Add<LineRenderer>("Beam", turret.transform);
         turret.laserbeam.positionCount = 2;
@@ -426,7 +426,8 @@ public static class GameScene
         Map map = Add<Map>("Map" + id, prefabs);
         map.id = id;
         map.backgroundID = background;
-        map.tweener = map.gameObject.AddComponent<TweenPosition>();
+        // The stage slides in between waves while the fighters go to the spawn points, which stay.
+        map.tweener = Add<TweenPosition>("Stage", map.transform);
         map.tweener.duration = 0.8f;
         map.spawnPosition = new[] { At(Obj("Spawn0", map.transform), 0, 1, -6), At(Obj("Spawn1", map.transform), 0, 1, 6), At(Obj("Spawn2", map.transform), 0, 1, -2), At(Obj("Spawn3", map.transform), 0, 1, 2) };
         Block("Ground", map, 0, 0, 0, new Vector3(2, 1, 24), "Untagged");
@@ -439,7 +440,7 @@ public static class GameScene
 
     static void Block(string name, Map map, float x, float y, float z, Vector3 size, string tag)
     {
-        BoxCollider box = Add<BoxCollider>(name, map.transform);
+        BoxCollider box = Add<BoxCollider>(name, map.tweener.transform);
         box.transform.localPosition = new Vector3(x, y, z);
         box.size = size;
         box.gameObject.tag = tag;

@@ -132,7 +132,7 @@ public class IngameUI : GameUI
                 else
                 {
                     float extratime = Mathf.Clamp(time - 15, 0, 15);
-                    currentCoinEarned = currentCoinEarned + (Mathf.RoundToInt((1 - (extratime / 15))) * 70);
+                    currentCoinEarned = currentCoinEarned + Mathf.RoundToInt((1 - (extratime / 15)) * 70);
                 }               
             }
             else
