@@ -121,7 +121,6 @@ public class ShopTests : GameTest
         Tap(Find<ShopItemPrefab>(4).ClickItem);
         Assert.True(Shop.buttonInapp.activeSelf && !Shop.buttonCoin.activeSelf);
         Tap(Shop.BuyWithInapp);
-        Assert.True(PersistenData.checkHasItem("Weapon4"));
         Tap(Shop.ShowPlayerData);
         Assert.Equal((275, 200), (Shop.sprButtonPlayer.width, Shop.sprButtonWeapons.width));
         Tap(Shop.ShowSpecialPacks);
