@@ -97,19 +97,26 @@ public class ShopTests : GameTest
     public void PowerUpBoughtInTheShopIsTheCountTheGameShowsAndSpends()
     {
         PersistenData.Coin = 1000;
+        PersistenData.ImmoPowerUps = 0;
+        GameObject shieldButton = game.ingameUI.lbPowerUpCount[1].transform.parent.gameObject;
+        StartAdventure();
+        Assert.False(shieldButton.activeSelf);
+        Tap(game.ingameUI.ToMenu);
+
         Tap(game.menuUI.OpenShop);
         Tap(Shop.ShowPowerUps);
         Assert.Equal(new[] { "Heal", "Shield", "Freeze" }, ItemNames());
         Tap(Find<ShopItemPrefab>(1).ClickItem);
-        Assert.Equal(("Shield", "3", "150"), (Shop.lbName.text, Shop.lbAmount.text, Shop.lbCoin.text));
+        Assert.Equal(("Shield", "0", "150"), (Shop.lbName.text, Shop.lbAmount.text, Shop.lbCoin.text));
         Tap(Shop.BuyWithCoin);
-        Assert.Equal((850, 4, "4"), (PersistenData.Coin, PersistenData.ImmoPowerUps, Shop.lbAmount.text));
+        Assert.Equal((850, 1, "1"), (PersistenData.Coin, PersistenData.ImmoPowerUps, Shop.lbAmount.text));
 
         Tap(Shop.HideShop);
         StartAdventure();
-        Assert.Equal("4", game.ingameUI.lbPowerUpCount[1].text);
+        Assert.True(shieldButton.activeSelf);
+        Assert.Equal("1", game.ingameUI.lbPowerUpCount[1].text);
         Tap(game.playerController.ClickImmortal);
-        Assert.Equal((3, "3"), (PersistenData.ImmoPowerUps, game.ingameUI.lbPowerUpCount[1].text));
+        Assert.Equal((0, false), (PersistenData.ImmoPowerUps, shieldButton.activeSelf));
         NoExceptions();
     }
 
