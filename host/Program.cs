@@ -7,7 +7,7 @@ using UnityEngine;
 /// <summary>
 /// The start: sets the game's scene going and reads taps as typed commands, one a line.
 /// `Type.Method [args]`, or `Type[N].Method [args]` for the Nth active object of that type from 0,
-/// calls that public method as its button would; `key NAME` presses a key for one frame; `wait S`
+/// calls that public method as its button would (`null` passes no object); `key NAME` presses a key for one frame; `wait S`
 /// runs S seconds. After each command the screen is printed: every visible label, and the bars.
 /// PlayerPrefs are kept in PlayerPrefs.json in the working folder.
 /// </summary>
@@ -70,7 +70,7 @@ public static class Program
         UnityEngine.Object[] found = UnityEngine.Object.FindObjectsOfType(type);
         if (index >= found.Length)
             throw new ArgumentException(found.Length + " active " + typeName);
-        object[] values = method.GetParameters().Select((p, i) => p.ParameterType.IsEnum
+        object[] values = method.GetParameters().Select((p, i) => args[i] == "null" ? null : p.ParameterType.IsEnum
             ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
         try
         {

@@ -409,6 +409,8 @@ public class Game : MonoBehaviour {
         playerController.HideController(false);
         SpawnMap(gameSession.currentMapID);
         alreadyShowRespawn = false;
+        // Everyone is alive again, so an offer pending from a death in the last wave's change is dropped.
+        CancelInvoke("ShowCallRespawn");
     }
 
     private void SpawnMap (int mapID) {

@@ -284,8 +284,13 @@ public class PlayTests : GameTest
         Assert.Equal(3, loose.Length);
 
         PressKey(KeyCode.H);
+        // A fall in the slow motion after the wave is cleared: the next wave brings the player back, with no offer over it.
+        EngineLoop.Run(0.2f);
+        TouchBorder(Player);
         EngineLoop.Run(2);
         Assert.Equal("Wave 2", game.ingameUI.lbWaveName.text);
+        Assert.True(Player.isAlive);
+        Assert.False(ReviveOffer.panel.activeSelf);
         Assert.All(game.players.Skip(1), bot => Assert.Equal(161, Health(bot)));
         Assert.All(loose, weapon => Assert.True(weapon == null));
         Map map = Find<Map>();

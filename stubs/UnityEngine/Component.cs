@@ -65,5 +65,6 @@ public class MonoBehaviour : Behaviour
     }
 
     public void CancelInvoke() => EngineLoop.invokes.RemoveAll(i => ReferenceEquals(i.mb, this));
+    public void CancelInvoke(string methodName) => EngineLoop.invokes.RemoveAll(i => ReferenceEquals(i.mb, this) && i.name == methodName);
     public static void print(object message) => Debug.Log(message);
 }
