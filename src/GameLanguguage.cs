@@ -100,6 +100,11 @@ public class GameLanguguage : MonoBehaviour {
         PersistenData.OnLanguageChange += ShowLanguage;
     }
 
+    void OnDestroy()
+    {
+        PersistenData.OnLanguageChange -= ShowLanguage;
+    }
+
     public void ShowLanguage(int language)
     {
         JSONNode langPack = packNode[language];

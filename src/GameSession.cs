@@ -26,7 +26,7 @@ public class GameSession
         while (n > 1)
         {
             n--;
-            int k = UnityEngine.Random.Range(0, availableMapIDs.Count);
+            int k = UnityEngine.Random.Range(0, n + 1);
             int value = availableMapIDs[k];
             availableMapIDs[k] = availableMapIDs[n];
             availableMapIDs[n] = value;

@@ -24,6 +24,11 @@ public class MusicBox : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        PersistenData.OnMusicChange -= new Action<bool>(OnMusicChange);
+    }
+
     // Update is called once per frame
     void Update()
     {

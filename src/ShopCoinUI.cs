@@ -18,6 +18,11 @@ public class ShopCoinUI : GameUI {
 		PersistenData.OnCoinChange += OnChangeCoin;
 	}
 
+	void OnDestroy()
+	{
+		PersistenData.OnCoinChange -= OnChangeCoin;
+	}
+
 	void Start()
 	{
 		currentCoinShow = PersistenData.Coin;

@@ -51,6 +51,11 @@ public class ShopItemUI : GameUI
 		PersistenData.OnCoinChange += OnCoinChange;
 	}
 
+	private void OnDestroy()
+	{
+		PersistenData.OnCoinChange -= OnCoinChange;
+	}
+
     public void ShowShop()
     {
 		Show();

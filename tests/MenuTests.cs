@@ -73,6 +73,11 @@ public class MenuTests : GameTest
         Tap(again.menuUI.options.MusicButton);
         Assert.Equal(("On", On), (again.menuUI.options.lbMusic.text, again.menuUI.options.sprMusic.color));
         Assert.True(Find<MusicBox>().GetComponent<AudioSource>().isPlaying);
+        // A destroyed music box leaves the music event.
+        MusicBox box = Find<MusicBox>();
+        UnityEngine.Object.Destroy(box);
+        EngineLoop.Step();
+        Assert.DoesNotContain(PersistenData.OnMusicChange?.GetInvocationList() ?? Array.Empty<Delegate>(), d => ReferenceEquals(d.Target, box));
         NoExceptions();
     }
 
@@ -101,6 +106,10 @@ public class MenuTests : GameTest
         Game again = Restart();
         Assert.Equal("Cửa hàng", again.language.lbShop.text);
         Assert.Equal("Tiếng Việt", again.menuUI.options.lbLanguage.text);
+        // Destroyed labels leave the language event.
+        UnityEngine.Object.Destroy(again.language);
+        EngineLoop.Step();
+        Assert.DoesNotContain(PersistenData.OnLanguageChange?.GetInvocationList() ?? Array.Empty<Delegate>(), d => ReferenceEquals(d.Target, again.language));
         NoExceptions();
     }
 
