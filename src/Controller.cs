@@ -133,7 +133,7 @@ public class Controller : MonoBehaviour
 
 	public void Revive()
 	{
-		info.tweener.transform.position = game.fuhuoPos;
+		info.tweener.transform.position = game.revivePos;
 		info.GetComponent<CharacterHealth>().Respawn(-1);
 		ShowController();
 	}

@@ -18,7 +18,7 @@ public class Game : MonoBehaviour {
     public CharacterInformation[] players;
     Map playingMap;
     public Controller playerController;
-    public Vector3 fuhuoPos;
+    public Vector3 revivePos;
     public bool AllowComputer;
     Coroutine countCoro, endgameCoro, nextGameCoro, worldFreezeCoro, spawnWeaponCoro, SpawnExplodingBoxCoro;
     public MenuUI menuUI;
@@ -293,7 +293,7 @@ public class Game : MonoBehaviour {
         players[3].tweener.transform.position = playingMap.spawnPosition[3].position;
 
         Debug.LogError("pos   " + playingMap.spawnPosition[0].position);
-        fuhuoPos = playingMap.spawnPosition[0].position;
+        revivePos = playingMap.spawnPosition[0].position;
 
         ingameUI.ShowPowerUpCount();
 
@@ -387,7 +387,7 @@ public class Game : MonoBehaviour {
         else if (playingMode == GameplayMode.ENDLESS) {
             //set bot level
             int sessionID = gameSession.sessionCount;
-            float healthAdd = Mathf.Clamp((float) (sessionID) * 11, 0, 100);
+            float healthAdd = Mathf.Clamp(sessionID * 11, 0, 100);
 
             players[0].GetComponent<CharacterHealth>().Respawn(-1);
             players[1].GetComponent<CharacterHealth>().Respawn(150 + (healthAdd));

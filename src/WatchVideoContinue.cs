@@ -69,10 +69,10 @@ public class WatchVideoContinue : MonoBehaviour {
     {
         Game.instance.Revive();
         Debug.LogError(Game.instance.players[0].tweener.transform.position);
-        var nppos = Game.instance.players[0].tweener.transform.position;
+        var playerPos = Game.instance.players[0].tweener.transform.position;
         // Lifts the revived player 12 units above where Revive placed it.
-        nppos.y += 12;
-        Game.instance.players[0].tweener.transform.position = nppos;
+        playerPos.y += 12;
+        Game.instance.players[0].tweener.transform.position = playerPos;
         Debug.LogError(Game.instance.players[0].tweener.transform.position);
     }
 

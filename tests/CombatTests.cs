@@ -48,7 +48,6 @@ public class CombatTests : GameTest
         return bullet;
     }
 
-    // Job 17
 
     [Fact]
     public void JoystickRunsAndAimsAndHeldAttackPunchesThenShoots()
@@ -174,11 +173,10 @@ public class CombatTests : GameTest
         Tap(controller.Revive);
         Assert.True(Player.isAlive);
         Assert.Equal(240, Health(Player).currentHealth);
-        Near(game.fuhuoPos, Player.transform.position);
+        Near(game.revivePos, Player.transform.position);
         NoExceptions();
     }
 
-    // Job 18
 
     [Fact]
     public void PunchToTheHeadTakesHeadshotDamageShowsItAndCountsForMissions()
@@ -446,7 +444,6 @@ public class CombatTests : GameTest
         NoExceptions();
     }
 
-    // Job 19
 
     [Fact]
     public void ComputerFighterFetchesTheNearestWeaponThenKeepsRangeAndShoots()
@@ -513,7 +510,6 @@ public class CombatTests : GameTest
         NoExceptions();
     }
 
-    // Job 24
 
     [Fact]
     public void AnimatedAlphaColorAndSizeAreCopiedToTheirWidgetEveryFrame()

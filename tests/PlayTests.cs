@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The play jobs: adventure select and levels, endless waves, how to play, pause, revive, the
+/// Play: adventure select and levels, endless waves, how to play, pause, revive, the
 /// backpack, weapon drops and boxes, the debug keys, and leaving a game.
 /// </summary>
 public class PlayTests : GameTest
@@ -260,7 +260,7 @@ public class PlayTests : GameTest
         Assert.False(ReviveOffer.panel.activeSelf);
         Assert.True(Player.isAlive);
         Assert.Equal(175, Health(Player));
-        Assert.Equal(game.fuhuoPos + Vector3.up * 12, Player.transform.position);
+        Assert.Equal(game.revivePos + Vector3.up * 12, Player.transform.position);
         Assert.All(game.players, fighter => Assert.False(fighter.freeze));
         Assert.True(game.playerController.buttonsGroup.activeSelf);
 
