@@ -84,7 +84,7 @@ public class AIController : MonoBehaviour
         // below switches to the enemy that hurt this one most since the last check.
         if (targetEnemy == null || !targetEnemy.isAlive)
         {
-            targetEnemy = GetNearestTargetEnemy();
+            targetEnemy = GetRandomTargetEnemy();
         }
         delayCheck -= Time.deltaTime;
         if (delayCheck <= 0)
@@ -200,24 +200,23 @@ public class AIController : MonoBehaviour
         return mostDamageEnemy;
     }
 
-    private CharacterInformation GetNearestTargetEnemy()
+    private CharacterInformation GetRandomTargetEnemy()
     {
-        List<CharacterInformation> nearestList = new List<CharacterInformation>();
+        List<CharacterInformation> livingEnemies = new List<CharacterInformation>();
         // RegisterEnemies must run before the start delay ends, or listEnemy is null here.
         foreach (var target in listEnemy)
         {
             if (target != info && target.isAlive)
             {
-                nearestList.Add(target);
+                livingEnemies.Add(target);
             }
         }
-        if (nearestList.Count == 0)
+        if (livingEnemies.Count == 0)
         {
             return null;
         }
         // Uniform random pick among living others; null when none remain.
-        CharacterInformation rv = nearestList[UnityEngine.Random.Range(0, nearestList.Count)];
-        return rv;
+        return livingEnemies[UnityEngine.Random.Range(0, livingEnemies.Count)];
     }
     //get target weapon on lying on ground
     private Weapon GetTargetWeapon()

@@ -27,15 +27,15 @@ public class BackpackUI : MonoBehaviour
     private void SetBackPackButtons()
     {
         // The group is hidden when no weapon button is active.
-        bool b = false;
+        bool anyShown = false;
         foreach (var item in listItems)
         {
             item.gameObject.SetActive(backPackWeapons.Contains(item.id));
             if (item.gameObject.activeSelf)
-                b = true;
+                anyShown = true;
         }
         backpackGrid.Reposition();
-        backPackGroup.SetActive(b);
+        backPackGroup.SetActive(anyShown);
     }
     public void ClickBackPack()
     {

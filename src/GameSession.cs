@@ -44,10 +44,10 @@ public class GameSession
 
     private int GetNextMap()
     {
-        int n = availableMapIDs[0];
-        availableMapIDs.Remove(n);
-        availableMapIDs.Add(n);
+        int mapID = availableMapIDs[0];
+        availableMapIDs.Remove(mapID);
+        availableMapIDs.Add(mapID);
 
-        return n;
+        return mapID;
     }
 }

@@ -24,16 +24,16 @@ public class Grenade : Bullet {
 
             if (collision.rigidbody)
             {
-                Rigidbody _rigid = collision.rigidbody;
-                CharacterPart _cp = _rigid.GetComponent<CharacterPart>();
-                BombCrate _bc = _rigid.GetComponent<BombCrate>();
-                if (_cp != null)
+                Rigidbody rig = collision.rigidbody;
+                CharacterPart part = rig.GetComponent<CharacterPart>();
+                BombCrate crate = rig.GetComponent<BombCrate>();
+                if (part != null)
                 {
                     Boom();
                 }
-                else if(_bc != null)
+                else if(crate != null)
                 {
-                    _bc.Blow(shooter);
+                    crate.Blow(shooter);
                 }
             }
             else if (bounceCount <= 0)

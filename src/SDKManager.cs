@@ -173,14 +173,14 @@ public class SDKManager : MonoBehaviour
 
     public void showAd(int ID = 0)
     {
-        string ChaNNEL = ao.Call<string>("getChannel");
-        if (ChaNNEL == "oppo")
+        string channel = ao.Call<string>("getChannel");
+        if (channel == "oppo")
         {
         }
-        else if (ChaNNEL == "vivo")
+        else if (channel == "vivo")
         {
         }
-        else if (ChaNNEL == "4399")
+        else if (channel == "4399")
         {
         }
         else

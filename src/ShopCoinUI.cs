@@ -81,10 +81,10 @@ public class ShopCoinUI : GameUI {
         FindObjectOfType<GOIAP>().BuyProduct(sku, onCompleted);
     }
     void OnPurchaseSuccess(string sku) {
-        foreach (InappCoinData data in data)
+        foreach (InappCoinData pack in data)
         {
-            if (data.sku == sku) {
-                PersistenData.Coin += data.coin;
+            if (pack.sku == sku) {
+                PersistenData.Coin += pack.coin;
                 break;
             }
         }
