@@ -40,7 +40,7 @@ public class MenuVisualEffectController : MonoBehaviour
             demoPlayers[i].SetColor(playerColors[i]);
             // Each demo player gets its own layer starting at 9: player 0 uses 9, player 2 uses
             // 11.
-            game.SetCharacterLayer(demoPlayers[i].gameObject, (LayerMask)(9 + i));
+            game.SetCharacterLayer(demoPlayers[i].gameObject, 9 + i);
             demoPlayers[i].GetComponent<AIController>().enabled = true;
             // Every player receives the same full array.
             demoPlayers[i].GetComponent<AIController>().RegisterEnemies(demoPlayers);

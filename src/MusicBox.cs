@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class MusicBox : MonoBehaviour
@@ -14,7 +13,7 @@ public class MusicBox : MonoBehaviour
     {
         musicSource = GetComponent<AudioSource>();
 
-        PersistenData.OnMusicChange += new Action<bool>(OnMusicChange);
+        PersistenData.OnMusicChange += OnMusicChange;
 
         if (PersistenData.Music)
         {
@@ -26,7 +25,7 @@ public class MusicBox : MonoBehaviour
 
     void OnDestroy()
     {
-        PersistenData.OnMusicChange -= new Action<bool>(OnMusicChange);
+        PersistenData.OnMusicChange -= OnMusicChange;
     }
 
     // Update is called once per frame

@@ -119,9 +119,7 @@ public class PersistenData {
 		get {
 			// With nothing saved the progress reads as -1.
 			string[] datas = PlayerPrefs.GetString ("DailyRewardDay", "1990:1:1:-1").Split (DAILY_REWARD_SPLITTER);
-			int progress = Int32.Parse (datas [3]);
-
-			return progress;
+			return Int32.Parse (datas [3]);
 		}
 	}
 

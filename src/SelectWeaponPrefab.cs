@@ -31,7 +31,7 @@ public class SelectWeaponPrefab : MonoBehaviour
             // icon.
             if (sprIcon.height > 35)
             {
-                float sizeScale = (float)35 / (float)sprIcon.height;
+                float sizeScale = 35f / sprIcon.height;
                 sizeScale = Mathf.Clamp(sizeScale, 0, 0.5f);
                 sprIcon.transform.localScale = new Vector3(-1, 1, 1) * sizeScale;
             }

@@ -18,7 +18,7 @@ public class ShopCoinPrefab : MonoBehaviour
 		this.amount = amount;
 		// "0" format prints the whole number with no decimals, e.g. +500.
 		lbAmount.text = "+" + amount.ToString("0");
-		lbPrice.text = price.ToString();
+		lbPrice.text = price;
         this.inapp_sku = sku;
 
 		this.shopCoinUI = shopCoinUI;

@@ -138,7 +138,7 @@ public class ShopItemUI : GameUI
         }
 
         sprShowing.width = 275;
-        sprShowing.transform.GetChild(0).GetComponent<UILabel>().color = (Color)new Color32(252, 98, 33, 255);
+        sprShowing.transform.GetChild(0).GetComponent<UILabel>().color = new Color32(252, 98, 33, 255);
 
         if (currentListing.Count > 0)
         {
