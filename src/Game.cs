@@ -302,7 +302,7 @@ public class Game : MonoBehaviour {
     }
 
     private void SpawnPlayers () {
-        for (int i = 0; i < 4; i++) {
+        for (int i = 0; i < players.Length; i++) {
             players[i] = Instantiate(playerPrefab, Vector3.zero, Quaternion.identity);
             CharacterHealth ch = players[i].GetComponent<CharacterHealth>();
             ch.OnStickmanDie += OnStickmanDie;
